@@ -4,6 +4,7 @@ using UnityEngine;
 using System;
 using RestSharp;
 using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using LitJson;
 
 namespace SelviNia{

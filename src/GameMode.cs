@@ -1,0 +1,5 @@
+public enum GameMode
+{
+    ChallengeMode = 0,
+    HintMode = 1
+}

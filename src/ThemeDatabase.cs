@@ -1,0 +1,6 @@
+/// <summary>
+/// The colour themes, picked by PlayerPrefs "Colour Theme".
+/// </summary>
+public class ThemeDatabase : ScriptableObjectDatabase<Theme>
+{
+}
