@@ -145,6 +145,7 @@ namespace Host
             Child(reset, "Hint Mode Label").SetActive(false);
             GameObject hint = Child(root, "Hint");
             hints = With<TextMesh>(hint.transform, "Hint Count");
+            hints.text = "9";
 
             gameManager.topPanel = topPanel;
             gameManager.scoreText = score.transform;
