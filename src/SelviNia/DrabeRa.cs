@@ -43,6 +43,7 @@ namespace SelviNia{
 			guestLogin.login();
 
 			while(!guestLogin.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(guestLogin.result);
 		}
@@ -59,6 +60,7 @@ namespace SelviNia{
 			commLogin.login_type = login_Mode;
 			commLogin.login(email);
 			while(!commLogin.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(commLogin.result);
 		}
@@ -74,6 +76,7 @@ namespace SelviNia{
 			memberSignup.appid = appUUid;
 			memberSignup.signup(email, pwd);
 			while(!memberSignup.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(memberSignup.result);
 		}
@@ -89,6 +92,7 @@ namespace SelviNia{
 			memberLogin.appid = appUUid;
 			memberLogin.login(email, pwd);
 			while(!memberLogin.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(memberLogin.result);
 		}
@@ -102,6 +106,7 @@ namespace SelviNia{
 			MemberUpdate memberUpdate = new MemberUpdate();
 			memberUpdate.changeDisplayName(displayName);
 			while(!memberUpdate.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(memberUpdate.result);
 		}
@@ -141,6 +146,7 @@ namespace SelviNia{
 			submitScore.parent = parentObj;
 			submitScore.submit(score, appid);
 			while(!submitScore.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(submitScore.result);
 		}
@@ -155,6 +161,7 @@ namespace SelviNia{
 			retrieveScore.parent = parentObj;
 			retrieveScore.retrieve(appid);
 			while(!retrieveScore.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(retrieveScore.result);
 		}
@@ -169,6 +176,7 @@ namespace SelviNia{
 			retrieveTopScore.parent = parentObj;
 			retrieveTopScore.retrieve(appid, limit);
 			while(!retrieveTopScore.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(retrieveTopScore.result);
 		}
@@ -183,6 +191,7 @@ namespace SelviNia{
 			recordInAppPurchase.parent = parentObj;
 			recordInAppPurchase.record(detail, appid);
 			while(!recordInAppPurchase.requestCompleted){
+				yield return null;
 			}
 			callbackFunction(recordInAppPurchase.result);
 		}
