@@ -476,7 +476,7 @@ public class GameManager : MonoBehaviour
     /// <param name="cellsType">Cells type.</param>
     public void PopulateGrid(string cellsType)
     {
-        GameObject go = new GameObject();
+        GameObject go = null;
 
         for (int i = 0; i < 9; i++)
         {
@@ -599,8 +599,8 @@ public class GameManager : MonoBehaviour
     public void NewGame(int difficulty)
     {
         Sudoku.GameLevel[] gameLevel = new Sudoku.GameLevel[3] { Sudoku.GameLevel.SIMPLE, Sudoku.GameLevel.MEDIUM, Sudoku.GameLevel.COMPLEX };
-        // Values 0 to 2 pick SIMPLE, MEDIUM or COMPLEX and start a new puzzle, 3 loads the save,
-        // and any other value does nothing.
+        // Values 0 to 2 pick SIMPLE, MEDIUM or COMPLEX and start a new puzzle, 3 loads the save (or
+        // starts level 0 when there is none), and any other value does nothing.
         if (difficulty > -1 && difficulty < 3)
         {
             Debug.Log("New Game Again");
@@ -662,6 +662,14 @@ public class GameManager : MonoBehaviour
         //Load game
         else if (difficulty == 3)
         {
+            // With no saved game to continue, a new game starts at the first level instead.
+            if (!PlayerPrefs.HasKey("SaveDifficulty"))
+            {
+                PlayerPrefs.SetInt("Difficulty", 0);
+                NewGame(0);
+                return;
+            }
+
             var diff = PlayerPrefs.GetInt("SaveDifficulty", difficulty);
 
             PlayerPrefs.SetInt("Difficulty", PlayerPrefs.GetInt("SaveDifficulty", difficulty));
@@ -1163,6 +1171,7 @@ public class GameManager : MonoBehaviour
         UnSelectAll();
         PlayerPrefs.SetInt("InGame", 0);
         PlayerPrefs.SetInt("Multiplier", 0);
+        PlayerPrefs.SetInt("CorrectStreak", 0);
         // A loss zeroes the score and refills hints to 9.
         PlayerPrefs.SetInt("Score", 0);
         PlayerPrefs.SetInt("Hints", 9);

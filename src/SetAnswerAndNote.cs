@@ -101,6 +101,9 @@ public class SetAnswerAndNote : MonoBehaviour, IPointerDownHandler
     {
         //check for correct answers count
         bool isCorrectCount = false;
+        // Set once a digit is entered, and the selection is cleared after the loop so every
+        // selected cell gets the digit.
+        bool unselect = false;
 
         for (int i = 0; i < 9; i++)
         {
@@ -155,7 +158,7 @@ public class SetAnswerAndNote : MonoBehaviour, IPointerDownHandler
                                 Destroy(tile.gameObject);
 
                                 //unselect tile after setting it
-                                gameManager.UnSelectAll();
+                                unselect = true;
                                     
                                 //sfx
                                 if (PlayerPrefs.GetInt("SFX") == 1)
@@ -256,7 +259,7 @@ public class SetAnswerAndNote : MonoBehaviour, IPointerDownHandler
                                     Destroy(tile.gameObject);
 
                                     //unselect tile after setting it
-                                    gameManager.UnSelectAll();
+                                    unselect = true;
 
                                     //sfx
                                     if (PlayerPrefs.GetInt("SFX") == 1)
@@ -288,6 +291,9 @@ public class SetAnswerAndNote : MonoBehaviour, IPointerDownHandler
 
         }
 
+
+        if (unselect)
+            gameManager.UnSelectAll();
 
         // Called once after every selected cell has been processed.
         gameManager.CheckAnswer(isCorrectCount);

@@ -30,6 +30,10 @@ public class GameJobTests
         play = new Play("challenge", 3, newPrefs: false);
         Assert.Equal(board, Enumerable.Range(0, 81).Select(i => play.Shown(i / 9, i % 9)).ToArray());
         Assert.True(play.gm.playerSets[cell.x, cell.y]);
+
+        play = new Play("challenge", 3);
+        Assert.Equal(Sudoku.Blanks[0], Enumerable.Range(0, 81).Count(i => play.Shown(i / 9, i % 9) == ""));
+        Assert.Equal(0, PlayerPrefs.GetInt("SaveDifficulty"));
     }
 
     [Fact]
@@ -68,6 +72,14 @@ public class GameJobTests
         Assert.Equal("8", play.Shown(cell.x, cell.y));
         Assert.Equal("8", play.gm.numberSets[cell.x, cell.y]);
         Assert.False(play.gm.gridsSelected[cell.x, cell.y]);
+
+        var first = play.Blank();
+        var second = play.Blank(1);
+        play.gm.gridsSelected[first.x, first.y] = play.gm.gridsSelected[second.x, second.y] = true;
+        play.Do("num 3");
+        Assert.Equal("3", play.Shown(first.x, first.y));
+        Assert.Equal("3", play.Shown(second.x, second.y));
+        Assert.False(play.gm.gridsSelected[second.x, second.y]);
     }
 
     [Fact]
@@ -79,6 +91,13 @@ public class GameJobTests
         Assert.Equal(play.Answer(cell.x, cell.y), play.Shown(cell.x, cell.y));
         Assert.Equal("100", play.scene.score.text);
         Assert.Equal("x1", play.scene.streak.text);
+
+        var pair = Enumerable.Range(0, 81).Select(i => (x: i / 9, y: i % 9)).Where(c => play.gm.numberSets[c.x, c.y] == "")
+            .GroupBy(c => play.Answer(c.x, c.y)).First(g => g.Count() > 1).Take(2).ToArray();
+        play.gm.gridsSelected[pair[0].x, pair[0].y] = play.gm.gridsSelected[pair[1].x, pair[1].y] = true;
+        play.Do("num " + play.Answer(pair[0].x, pair[0].y));
+        Assert.Equal(play.Answer(pair[1].x, pair[1].y), play.Shown(pair[1].x, pair[1].y));
+        Assert.Equal("x3", play.scene.streak.text);
     }
 
     [Fact]
