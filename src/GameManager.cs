@@ -34,7 +34,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Sudoku game class. This class is responsible for generating question set and answer set.
     /// </summary>
-    private Sudoku newGame = new Sudoku();
+    private Sudoku sudoku = new Sudoku();
 
     /// <summary>
     /// The current game set.
@@ -50,7 +50,7 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// A temporary number set.
     /// </summary>
-    private string[,] temptSets = new string[9, 9];
+    private string[,] tempSets = new string[9, 9];
 
     /// <summary>
     /// A boolean number set to control whether the number is set by user (true if it is, otherwise in question set).
@@ -498,12 +498,12 @@ public class GameManager : MonoBehaviour
                             // originalCells holds digit prefabs at 0 to 8, the empty question tile
                             // at 9 and the empty player tile at 10. A non-empty cell must hold 1
                             // to 9; text that does not parse gives index -1 and throws.
-                            go = Instantiate(this.cells[this.skinIndex].originalCells[num - 1]) as GameObject;
+                            go = Instantiate(this.cells[this.skinIndex].originalCells[num - 1]);
                             go.transform.GetChild(0).GetComponent<SpriteRenderer>().color = this.themeDB.Get(this.Theme).FillTile;
                         }
                         else //Empty
                         {
-                            go = Instantiate(this.cells[this.skinIndex].originalCells[9]) as GameObject;
+                            go = Instantiate(this.cells[this.skinIndex].originalCells[9]);
                         }
                     }
                     //Answer board.
@@ -512,7 +512,7 @@ public class GameManager : MonoBehaviour
                         //Checks number to place the correct tile.
                         if (this.numberSets[i, j] != string.Empty)
                         {
-                            go = Instantiate(this.cells[this.skinIndex].originalCells[num - 1]) as GameObject;
+                            go = Instantiate(this.cells[this.skinIndex].originalCells[num - 1]);
                             var spriteRenderer = go.GetComponent<SpriteRenderer>();
                             if (spriteRenderer != null)
                             {
@@ -523,7 +523,7 @@ public class GameManager : MonoBehaviour
                         }
                         else //Empty
                         {
-                            go = Instantiate(this.cells[this.skinIndex].originalCells[10]) as GameObject;
+                            go = Instantiate(this.cells[this.skinIndex].originalCells[10]);
                             go.transform.GetChild(0).GetComponent<SpriteRenderer>().color = this.themeDB.Get(this.Theme).EmptyTile;
                         }
                     }
@@ -536,12 +536,12 @@ public class GameManager : MonoBehaviour
                         //Checks number to place the correct tile.
                         if (this.numberSets[i, j] != string.Empty)
                         {
-                            go = Instantiate(this.cells[this.skinIndex].originalCells[num - 1]) as GameObject;
+                            go = Instantiate(this.cells[this.skinIndex].originalCells[num - 1]);
                             go.transform.GetChild(0).GetComponent<SpriteRenderer>().color = this.themeDB.Get(this.Theme).FillTile;
                         }
                         else //Empty
                         {
-                            go = Instantiate(this.cells[this.skinIndex].originalCells[9]) as GameObject;
+                            go = Instantiate(this.cells[this.skinIndex].originalCells[9]);
                         }
                     }
                     //Answer board.
@@ -550,36 +550,34 @@ public class GameManager : MonoBehaviour
                         //Checks number to place the correct tile.
                         if (this.numberSets[i, j] != string.Empty)
                         {
-                            go = Instantiate(this.cells[this.skinIndex].originalCells[num - 1]) as GameObject;
+                            go = Instantiate(this.cells[this.skinIndex].originalCells[num - 1]);
                             go.transform.GetChild(0).GetComponent<SpriteRenderer>().color = this.themeDB.Get(this.Theme).FillTile;
                         }
                     }
                 }
                 //Calculate position
-                float posX = -0.5f;
-                float posY = -0.5f;
-                float spaceX = 0.20f;
-                float spaceY = 0.45f;
+                float secondBandOffset = 0.20f;
+                float thirdBandOffset = 0.45f;
                 // Tiles are 0.65 apart, with x growing rightward with i and y falling downward
                 // with j. The second band of three is pushed out a further 0.20 and the third
                 // 0.45. Example: i = 4, j = 7 gives initPosX + 2.80 and initPosY - 5.00.
-                posX = this.initPosX + (0.65f * i);
-                posY = this.initPosY - (0.65f * j);
+                float posX = this.initPosX + (0.65f * i);
+                float posY = this.initPosY - (0.65f * j);
                 if (i == 3 || i == 4 || i == 5)
                 {
-                    posX += spaceX;
+                    posX += secondBandOffset;
                 }
                 else if (i == 6 || i == 7 || i == 8)
                 {
-                    posX += spaceY;
+                    posX += thirdBandOffset;
                 }
                 if (j == 3 || j == 4 || j == 5)
                 {
-                    posY -= spaceX;
+                    posY -= secondBandOffset;
                 }
                 else if (j == 6 || j == 7 || j == 8)
                 {
-                    posY -= spaceY;
+                    posY -= thirdBandOffset;
                 }
                 go.transform.position = new Vector3(posX, posY, 0);
                 //Adds spin object component.
@@ -623,9 +621,9 @@ public class GameManager : MonoBehaviour
             scoreText.GetComponent<Text>().text = string.Empty + PlayerPrefs.GetInt("Score");
             correctStreakText.GetComponent<Text>().text = "x" + PlayerPrefs.GetInt("CorrectStreak");
 
-            newGame.GenerateGame(gameLevel[difficulty]);
+            sudoku.GenerateGame(gameLevel[difficulty]);
 
-            currentSet = newGame.GameSet;
+            currentSet = sudoku.GameSet;
             // Stops new rows being added through the table's default view.
             currentSet.Tables["numberset"].DefaultView.AllowNew = false;
             for (int i = 0; i < 9; i++)
@@ -674,8 +672,8 @@ public class GameManager : MonoBehaviour
 
             PlayerPrefs.SetInt("Difficulty", PlayerPrefs.GetInt("SaveDifficulty", difficulty));
 
-            newGame.GenerateGame(gameLevel[diff]);
-            currentSet = newGame.GameSet;
+            sudoku.GenerateGame(gameLevel[diff]);
+            currentSet = sudoku.GameSet;
             gameObject.GetComponent<LoadGame>().LoadAnswerSet();
             gameObject.GetComponent<LoadGame>().LoadNumberSet();
             gameObject.GetComponent<LoadGame>().LoadPlayerSet();
@@ -738,7 +736,7 @@ public class GameManager : MonoBehaviour
         // Keeps the player's board so ShowPlayerAnswer can restore it; the cloned string array is
         // independent because strings are immutable. A second ShowAnswer before restoring would
         // overwrite this backup with the answer.
-        temptSets = (string[,])this.numberSets.Clone();
+        tempSets = (string[,])this.numberSets.Clone();
         for (int i = 0; i < 9; i++)
         {
             for (int j = 0; j < 9; j++)
@@ -754,7 +752,7 @@ public class GameManager : MonoBehaviour
     public void ShowPlayerAnswer()
     {
         // Cloned again so the backup stays separate from the board being edited.
-        this.numberSets = (string[,])temptSets.Clone();
+        this.numberSets = (string[,])tempSets.Clone();
     }
 
     public void ShowHint()
@@ -771,30 +769,28 @@ public class GameManager : MonoBehaviour
                     // Answer cells must parse to 1 to 9, or the prefab index falls out of range.
                     int.TryParse(currentSet.Tables["answerset"].Rows[i][j].ToString(), out num);
 
-                    go = Instantiate(this.cells[this.skinIndex].playerCells[num - 1]) as GameObject;
+                    go = Instantiate(this.cells[this.skinIndex].playerCells[num - 1]);
 
                     //Calculate position
-                    float posX = -0.5f;
-                    float posY = -0.5f;
-                    float spaceX = 0.20f;
-                    float spaceY = 0.45f;
-                    posX = this.initPosX + (0.65f * i);
-                    posY = this.initPosY - (0.65f * j);
+                    float secondBandOffset = 0.20f;
+                    float thirdBandOffset = 0.45f;
+                    float posX = this.initPosX + (0.65f * i);
+                    float posY = this.initPosY - (0.65f * j);
                     if (i == 3 || i == 4 || i == 5)
                     {
-                        posX += spaceX;
+                        posX += secondBandOffset;
                     }
                     else if (i == 6 || i == 7 || i == 8)
                     {
-                        posX += spaceY;
+                        posX += thirdBandOffset;
                     }
                     if (j == 3 || j == 4 || j == 5)
                     {
-                        posY -= spaceX;
+                        posY -= secondBandOffset;
                     }
                     else if (j == 6 || j == 7 || j == 8)
                     {
-                        posY -= spaceY;
+                        posY -= thirdBandOffset;
                     }
 
                     // Hint tiles are not parented to this object and are named "HINT", so
@@ -818,8 +814,7 @@ public class GameManager : MonoBehaviour
     /// <param name="value">Value.</param>
     public bool CheckDuplicate(int x, int y, int value)
     {
-        bool duplicateFound = newGame.CheckForDuplicate(x, y, value);
-        return duplicateFound;
+        return sudoku.CheckForDuplicate(x, y, value);
     }
 
     /// <summary>
@@ -1043,7 +1038,7 @@ public class GameManager : MonoBehaviour
         oldTile = this.transform.FindChild(this.currentSelectedIndex.x + "," + this.currentSelectedIndex.y);
         // Index 10 is the empty player tile. It takes the highlight colour because the cell still
         // lies in the selected lines, and it copies the old name so lookups by "x,y" find it.
-        newTile = Instantiate(this.cells[skinIndex].originalCells[10]) as GameObject;
+        newTile = Instantiate(this.cells[skinIndex].originalCells[10]);
         //Keep the old tile's name
         newTile.name = oldTile.name;
         //Set parent
@@ -1099,8 +1094,7 @@ public class GameManager : MonoBehaviour
         }
 
         //Get the current timer
-        var timerText = this.TimerPanel.GetComponent<Text>().text;
-        this.WinTimer.GetComponent<Text>().text = timerText;
+        this.WinTimer.GetComponent<Text>().text = this.TimerPanel.GetComponent<Text>().text;
 
         //Calculate Score
         CalculateScore();
@@ -1123,9 +1117,9 @@ public class GameManager : MonoBehaviour
         this.bottomMenu.SetActive(false);
         this.hint.SetActive(false);
         // numberSets now holds the solution, and the grid is rebuilt in "Hint" style to show it.
-        GetComponent<GameManager>().ShowAnswer();
-        GetComponent<GameManager>().DestroyGrid();
-        GetComponent<GameManager>().PopulateGrid("Hint");
+        ShowAnswer();
+        DestroyGrid();
+        PopulateGrid("Hint");
         this.hintText.GetComponent<TextMesh>().text = string.Empty + PlayerPrefs.GetInt("Hints");
         scoreText.GetComponent<Text>().text = string.Empty + PlayerPrefs.GetInt("Score");
         WinScore.GetComponent<Text>().text = string.Empty + PlayerPrefs.GetInt("Score");
