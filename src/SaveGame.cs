@@ -29,9 +29,7 @@ public class SaveGame : MonoBehaviour
         // Flattened row-major into 81 entries, index = i * 9 + j, so (8,8) becomes 80. LoadGame
         // reads back in the same order.
         bool[] playerSetSave = new bool[81];
-        bool[,] tempPlayerSet = new bool[9, 9];
-        // This assignment replaces the fresh array with a reference to GameManager's own grid.
-        tempPlayerSet = gm.GetComponent<GameManager>().playerSets;
+        bool[,] tempPlayerSet = gm.GetComponent<GameManager>().playerSets;
 
         int index = 0;
 
@@ -49,8 +47,7 @@ public class SaveGame : MonoBehaviour
     public void SaveNumberSet()
     {
         string[] numberSetSave = new string[81];
-        string[,] tempNumberSet = new string[9, 9];
-        tempNumberSet = gm.GetComponent<GameManager>().numberSets;
+        string[,] tempNumberSet = gm.GetComponent<GameManager>().numberSets;
 
         int index = 0;
 

@@ -84,10 +84,10 @@ public class SetAnswerAndNote : MonoBehaviour, IPointerDownHandler
     /// </summary>
     void SetAnswerAndNote_OnNumberFinished(int num)
     {
-        int xd;
-        Int32.TryParse(transform.name.Substring(3, 1), out xd);
+        int digit;
+        Int32.TryParse(transform.name.Substring(3, 1), out digit);
 
-        if (xd == num)
+        if (digit == num)
         {
             DimmedButton();
         }
@@ -163,7 +163,7 @@ public class SetAnswerAndNote : MonoBehaviour, IPointerDownHandler
                                 //sfx
                                 if (PlayerPrefs.GetInt("SFX") == 1)
                                 {
-                                    sfxManager.GetComponent<AudioSource>().GetComponent<AudioSource>().PlayOneShot(audioCorrect);
+                                    sfxManager.GetComponent<AudioSource>().PlayOneShot(audioCorrect);
                                 }
 
 
@@ -205,7 +205,7 @@ public class SetAnswerAndNote : MonoBehaviour, IPointerDownHandler
 
                                     if (PlayerPrefs.GetInt("SFX") == 1)
                                     {
-                                        sfxManager.GetComponent<AudioSource>().GetComponent<AudioSource>().PlayOneShot(audioWrong);
+                                        sfxManager.GetComponent<AudioSource>().PlayOneShot(audioWrong);
                                     }
                                 }
 
@@ -264,7 +264,7 @@ public class SetAnswerAndNote : MonoBehaviour, IPointerDownHandler
                                     //sfx
                                     if (PlayerPrefs.GetInt("SFX") == 1)
                                     {
-                                        sfxManager.GetComponent<AudioSource>().GetComponent<AudioSource>().PlayOneShot(audioCorrect);
+                                        sfxManager.GetComponent<AudioSource>().PlayOneShot(audioCorrect);
                                     }
                                 }
 
