@@ -39,14 +39,14 @@ public class HighlightNumbers : MonoBehaviour, IPointerDownHandler
 
                 if (tile.FindChild("Highlight Red") != null)
                 {
-                    GameObject hightlight = tile.FindChild("Highlight Red").gameObject;
-                    hightlight.SetActive(false);
+                    GameObject highlight = tile.FindChild("Highlight Red").gameObject;
+                    highlight.SetActive(false);
                 }
 
                 if (tile.FindChild("Border") != null)
                 {
-                    GameObject hightlight = tile.FindChild("Border").gameObject;
-                    hightlight.SetActive(true);
+                    GameObject border = tile.FindChild("Border").gameObject;
+                    border.SetActive(true);
                 }
             }
         }

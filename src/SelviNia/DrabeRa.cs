@@ -232,8 +232,8 @@ namespace SelviNia{
 					// downloaded text is wrapped in a RestResponse.
 					RestResponse resp = new RestResponse();
 					resp.Content = wwwResult;
-					JsonDeserializer se = new JsonDeserializer();
-					Location loc = se.Deserialize<Location>(resp);
+					JsonDeserializer deserializer = new JsonDeserializer();
+					Location loc = deserializer.Deserialize<Location>(resp);
 					country = loc.country;
 					location = loc.loc;
 				}
