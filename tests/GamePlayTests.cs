@@ -2,8 +2,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of the game, through the host's scene and commands.</summary>
-public class GameJobTests
+/// <summary>Plays the game through the host's scene and commands.</summary>
+public class GamePlayTests
 {
     [Fact]
     public void StartsAPuzzleInEitherMode()

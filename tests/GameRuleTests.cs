@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules that the game's jobs rest on.</summary>
+/// <summary>The game's rules.</summary>
 public class GameRuleTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using SelviNia;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The SDK's jobs, through DrabeRa and the service's stand-in on this machine.</summary>
+/// <summary>The SDK's calls, through DrabeRa and the service's stand-in on this machine.</summary>
 public class SdkTests : System.IDisposable
 {
     const string App = "puzzle";
